@@ -50,7 +50,7 @@ namespace MyGenerator.CommonClass
             sb.Append("{\r\n");
             if (!string.IsNullOrEmpty(Identitykey))
             {
-                sb.Append(OriWholeStr.Replace(string.Format("{0} = \"\", \r\n                    ", Identitykey), ""));
+                sb.Append(OriWholeStr.Replace(string.Format("{0} = {1}, \r\n                    ", Identitykey, IdentityDefaultValue), ""));
 
             }
             else

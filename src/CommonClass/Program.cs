@@ -86,6 +86,27 @@ namespace MyGenerator.CommonClass
         }
 
         /// <summary>
+        /// 把数据表写回xml文档，并让数据类型映射字典重新读取
+        /// </summary>
+        /// <param name="xmlName">ServerList 或 Config</param>
+        /// <param name="dt">数据表</param>
+        public static void SaveDt(string xmlName, System.Data.DataTable dt)
+        {
+            BulidXmlContent content;
+            if (xmlName == "ServerList")
+            {
+                content = new ForServerList { TempStr = "    <server>\r\n        <Address>$Address$</Address>\r\n        <Alias>$Alias$</Alias>\r\n        <Id>$Id$</Id>\r\n        <Pwd>$Pwd$</Pwd>\r\n    </server>\r\n" };
+            }
+            else
+            {
+                content = new ForConfig { TempStr = "    <type>\r\n        <SqlTypeName>$SqlTypeName$</SqlTypeName>\r\n        <SQLDefaultValue>$SQLDefaultValue$</SQLDefaultValue>\r\n        <NetDefaultValue>$NetDefaultValue$</NetDefaultValue>\r\n        <NetTypeName>$NetTypeName$</NetTypeName>\r\n    </type>\r\n" };
+            }
+            content.Dt = dt;
+            IOUtility.WriteFile(xmlName + ".xml", content.BulidContent());
+            TypeDic = null;
+        }
+
+        /// <summary>
         ///     读取配置文件
         /// </summary>
         /// <param name="node"> 所需内容 </param>
@@ -323,7 +344,7 @@ namespace MyGenerator.CommonClass
             }
             if (dataType.StartsWith("Byte"))
             {
-                return "byte";
+                return dataType.Replace("Byte", "byte");
             }
             if (dataType.StartsWith("Bool"))
             {

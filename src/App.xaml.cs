@@ -1,0 +1,9 @@
+namespace MyGenerator
+{
+    /// <summary>
+    /// App.xaml 的交互逻辑
+    /// </summary>
+    public partial class App
+    {
+    }
+}
