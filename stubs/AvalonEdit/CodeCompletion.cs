@@ -93,8 +93,7 @@ namespace ICSharpCode.AvalonEdit.CodeCompletion
 
         internal void Complete(ICompletionData item, EventArgs e)
         {
-            var length = Math.Max(0, textArea.Editor.CaretIndex - startOffset);
-            item.Complete(textArea, new Segment { Offset = startOffset, Length = length }, e);
+            item.Complete(textArea, new Segment { Offset = startOffset, Length = Typed().Length }, e);
             textArea.Editor.Focus();
         }
 
