@@ -89,9 +89,12 @@ namespace MyGenerator
             ServerDt = Program.GetDt("ServerList.xml", "server");
             cmbDbServer.Items.Clear();
             cmbDbServer.Items.Add("(local)");
-            foreach (DataRow row in ServerDt.Rows)
+            if (ServerDt != null)
             {
-                cmbDbServer.Items.Add(row["Alias"]);
+                foreach (DataRow row in ServerDt.Rows)
+                {
+                    cmbDbServer.Items.Add(row["Alias"]);
+                }
             }
             cmbDbServer.SelectedIndex = 0;
             txtName.Text = System.Environment.MachineName + "\\" + System.Environment.UserName;

@@ -19,7 +19,7 @@ namespace MyGenerator
             WindowStoryboard();
             SetBackground("/img/processBg.png");
             _xmlName = xmlName;
-            _dt = Program.GetDt(xmlName + ".xml", tableName);
+            _dt = Program.GetListDt(xmlName, tableName);
             DgList.ItemsSource = _dt.DefaultView;
         }
 

@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
 using DalSql;
 using ICSharpCode.AvalonEdit;
 using MyGenerator.CommonClass;
@@ -51,7 +52,7 @@ namespace MyGenerator
             }
             foreach (var type in types)
             {
-                PanelTypes.Children.Add(new CheckBox { Content = type, Margin = new Thickness(2) });
+                PanelTypes.Children.Add(new RadioButton { Content = type, Margin = new Thickness(2) });
             }
         }
 
@@ -59,7 +60,7 @@ namespace MyGenerator
 
         private static List<string> GetChecked(Panel panel)
         {
-            return panel.Children.OfType<CheckBox>()
+            return panel.Children.OfType<ToggleButton>()
                         .Where(cb => cb.IsChecked == true)
                         .Select(cb => cb.Content.ToString())
                         .ToList();
@@ -170,6 +171,9 @@ namespace MyGenerator
         private void BtnModelAdmin_Click(object sender, RoutedEventArgs e)
         {
             new ModelAdmin().ShowDialog();
+            //模板可能已经添加、改名或删除
+            PanelTypes.Children.Clear();
+            InitTypes();
         }
 
         private void BtnHelp_Click(object sender, RoutedEventArgs e)

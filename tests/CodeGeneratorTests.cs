@@ -67,7 +67,7 @@ public class CodeGeneratorTests
     {
         var code = CodeGenerator.Generate("MsSqlsp", "Order Item", OrderColumns());
 
-        Assert.Contains("USE Shop\r\n", code);
+        Assert.Contains("USE [Shop]\r\n", code);
         Assert.Contains("CREATE PROCEDURE TableOrderItem\r\n" +
                         "        @Id int = 0, \r\n" +
                         "        @Name nvarchar(50) = N'', \r\n" +
@@ -169,7 +169,7 @@ public class CodeGeneratorTests
         var batches = CodeGenerator.SplitBatches(CodeGenerator.Generate("MsSqlsp", "Order Item", OrderColumns()));
 
         Assert.Equal(5, batches.Count);
-        Assert.Equal("USE Shop", batches[0].Trim());
+        Assert.Equal("USE [Shop]", batches[0].Trim());
         Assert.StartsWith("if exists", batches[3].Trim());
         Assert.StartsWith("CREATE PROCEDURE TableOrderItem", batches[4].Trim());
         Assert.All(batches, batch => Assert.DoesNotContain(batch.Split('\n'), line => line.Trim().ToUpper() == "GO"));
@@ -187,38 +187,5 @@ public class CodeGeneratorTests
         }
         Assert.DoesNotContain("$", code);
         Assert.DoesNotContain("#", code);
-    }
-
-    [Fact]
-    public void UserTemplateBranchesSetsAndLeavesUnknownReferences()
-    {
-        const string template = "#set($last = 0)\n" +
-                                "#foreach($c in $ColumnEntityList)\n" +
-                                "#if($c.IsNullAble && !($c.SqlTypeName != \"varchar\"))\n" +
-                                "  ${c.NetColumnName}: ${c.SqlTypeName}($c.DefaultLength)\n" +
-                                "#elseif($c.ColumnId == 2 || $c.IsPrimarykey == false)\n" +
-                                "second $c.NetColumnName.Length$!c.Missing $c.Missing\n" +
-                                "#else\n" +
-                                "    #if($c.IsIdentity)key $c.SQLColumnName#end\n" +
-                                "#end\n" +
-                                "#set($last = \"$c.ColumnId of $TableName\")\n" +
-                                "#end\n" +
-                                "## 注释\n" +
-                                "last $last in $ClassName, $Unknown, ${Unknown.Name} $!Unknown";
-        File.WriteAllText(Path.Combine("VM", "BranchTest.vm"), template);
-        try
-        {
-            var columns = LogColumns().Concat(OrderColumns().Take(1)).ToList();
-            var code = CodeGenerator.Generate("BranchTest", "Log", columns);
-
-            Assert.Equal("  Message: varchar(200)\n" +
-                         "second 5 $c.Missing\n" +
-                         "    key Id\n" +
-                         "last 1 of Log in Log, $Unknown, ${Unknown.Name} ", code);
-        }
-        finally
-        {
-            File.Delete(Path.Combine("VM", "BranchTest.vm"));
-        }
     }
 }

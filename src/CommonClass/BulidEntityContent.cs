@@ -110,7 +110,7 @@ namespace MyGenerator.CommonClass
 		public override string BulidContent ()
 		{
 			var sb = new StringBuilder();
-			sb.Append ( string.Format( "USE {0}\r\n" , DbName ));
+			sb.Append ( string.Format( "USE [{0}]\r\n" , DbName ));
 			sb.Append ( "GO \r\n" );
 			sb.Append ( "SET ANSI_NULLS ON\r\n" );
 			sb.Append ( "GO \r\n" );

@@ -1,4 +1,5 @@
 using System.Data;
+using System.Security;
 using System.Text;
 namespace MyGenerator.CommonClass
 {
@@ -12,10 +13,10 @@ namespace MyGenerator.CommonClass
             foreach (DataRow item in Dt.Rows)
             {
                 sb.Append(TempStr
-                        .Replace("$SqlTypeName$", item[0].ToString())
-                        .Replace("$SQLDefaultValue$", item[1].ToString())
-                        .Replace("$NetDefaultValue$", item[2].ToString())
-                        .Replace("$NetTypeName$", item[3].ToString()));
+                        .Replace("$SqlTypeName$", SecurityElement.Escape(item[0].ToString()))
+                        .Replace("$SQLDefaultValue$", SecurityElement.Escape(item[1].ToString()))
+                        .Replace("$NetDefaultValue$", SecurityElement.Escape(item[2].ToString()))
+                        .Replace("$NetTypeName$", SecurityElement.Escape(item[3].ToString())));
             }
             sb.Append("\r\n" + "</Types>");
             return sb.ToString();

@@ -1,4 +1,5 @@
 using System.Data;
+using System.Security;
 using System.Text;
 
 namespace MyGenerator.CommonClass
@@ -21,10 +22,10 @@ namespace MyGenerator.CommonClass
             foreach (DataRow item in Dt.Rows)
             {
                 sb.Append(TempStr
-                        .Replace("$Address$", item[0].ToString())
-                        .Replace("$Alias$",   item[1].ToString())
-                        .Replace("$Id$",      item[2].ToString())
-                        .Replace("$Pwd$",     item[3].ToString()));
+                        .Replace("$Address$", SecurityElement.Escape(item[0].ToString()))
+                        .Replace("$Alias$",   SecurityElement.Escape(item[1].ToString()))
+                        .Replace("$Id$",      SecurityElement.Escape(item[2].ToString()))
+                        .Replace("$Pwd$",     SecurityElement.Escape(item[3].ToString())));
             }
             sb.Append("\r\n" + "</Servers>");
             return sb.ToString();

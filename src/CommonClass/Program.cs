@@ -27,6 +27,13 @@ namespace MyGenerator.CommonClass
 
         public static IDictionary<string, ColumnInfo> TypeDic; //数据类型映射字典
 
+        //ServerList.xml 与 Config.xml 的列名
+        private static readonly IDictionary<string, string[]> ListColumns = new Dictionary<string, string[]>
+        {
+            { "ServerList", new[] { "Address", "Alias", "Id", "Pwd" } },
+            { "Config", new[] { "SqlTypeName", "SQLDefaultValue", "NetDefaultValue", "NetTypeName" } }
+        };
+
         private static ICSharpCode.AvalonEdit.CodeCompletion.CompletionWindow completionWindow;
         public static ColumnInfo GetColumnInfo(string dataType)
         {
@@ -86,6 +93,23 @@ namespace MyGenerator.CommonClass
         }
 
         /// <summary>
+        /// 读取 ServerList 或 Config 的数据表；文档中没有行时为只有列的空表，以便添加行后再保存
+        /// </summary>
+        public static System.Data.DataTable GetListDt(string xmlName, string tableName)
+        {
+            var dt = GetDt(xmlName + ".xml", tableName);
+            if (dt == null)
+            {
+                dt = new System.Data.DataTable(tableName);
+                foreach (var name in ListColumns[xmlName])
+                {
+                    dt.Columns.Add(name);
+                }
+            }
+            return dt;
+        }
+
+        /// <summary>
         /// 把数据表写回xml文档，并让数据类型映射字典重新读取
         /// </summary>
         /// <param name="xmlName">ServerList 或 Config</param>
@@ -95,12 +119,18 @@ namespace MyGenerator.CommonClass
             BulidXmlContent content;
             if (xmlName == "ServerList")
             {
-                content = new ForServerList { TempStr = "    <server>\r\n        <Address>$Address$</Address>\r\n        <Alias>$Alias$</Alias>\r\n        <Id>$Id$</Id>\r\n        <Pwd>$Pwd$</Pwd>\r\n    </server>\r\n" };
+                content = new ForServerList();
             }
             else
             {
-                content = new ForConfig { TempStr = "    <type>\r\n        <SqlTypeName>$SqlTypeName$</SqlTypeName>\r\n        <SQLDefaultValue>$SQLDefaultValue$</SQLDefaultValue>\r\n        <NetDefaultValue>$NetDefaultValue$</NetDefaultValue>\r\n        <NetTypeName>$NetTypeName$</NetTypeName>\r\n    </type>\r\n" };
+                content = new ForConfig();
             }
+            var fields = new System.Text.StringBuilder();
+            foreach (var name in ListColumns[xmlName])
+            {
+                fields.Append(string.Format("        <{0}>${0}$</{0}>\r\n", name));
+            }
+            content.TempStr = string.Format("    <{0}>\r\n{1}    </{0}>\r\n", dt.TableName, fields);
             content.Dt = dt;
             IOUtility.WriteFile(xmlName + ".xml", content.BulidContent());
             TypeDic = null;
