@@ -34,6 +34,7 @@ namespace MyGenerator
         {
             var listEdit = new ManageList("ServerList", "server");
             listEdit.ShowDialog();
+            InitControl();
         }
 
         private void btnDataTypeEdit_Click(object sender, RoutedEventArgs e)
@@ -74,11 +75,6 @@ namespace MyGenerator
             }
         }
 
-        private void cmbDbServer_GotFocus(object sender, RoutedEventArgs e)
-        {
-            InitControl();
-        }
-
         private void InitWindow()
         {
             InitControl();
@@ -105,7 +101,7 @@ namespace MyGenerator
         private void BindDb()
         {
             string errMsg;
-            string dataSource = null;
+            var dataSource = cmbDbServer.Text;
             if (ServerDt != null)
             {
                 if (cmbDbServer.SelectedItem != null)

@@ -69,7 +69,7 @@ namespace MyGenerator
 
         private void TabItemSave(object sender, RoutedEventArgs e)
         {
-            if (Directory.Exists(Directory.GetCurrentDirectory() + @"\VM"))
+            if (Directory.Exists(Directory.GetCurrentDirectory() + @"\VM") && TabModels.SelectedItem != null)
             {
                 var fileName = ((TabItem)TabModels.SelectedItem).Header.ToString().TrimEnd(new[] { '*' });
                 var content = ((TextEditor)((TabItem)TabModels.SelectedItem).Content).Text;
@@ -81,7 +81,7 @@ namespace MyGenerator
 
         private void TabItemDelete(object sender, RoutedEventArgs e)
         {
-            if (Directory.Exists(Directory.GetCurrentDirectory() + @"\VM"))
+            if (Directory.Exists(Directory.GetCurrentDirectory() + @"\VM") && TabModels.SelectedItem != null)
             {
                 var confirm = new Confirm("确定要删除么？删除后将无法恢复");
                 confirm.ShowDialog();
@@ -100,7 +100,7 @@ namespace MyGenerator
 
         private void TabItemRename(object sender, RoutedEventArgs e)
         {
-            if (Directory.Exists(Directory.GetCurrentDirectory() + @"\VM"))
+            if (Directory.Exists(Directory.GetCurrentDirectory() + @"\VM") && TabModels.SelectedItem != null)
             {
                 var inputFileName = new GetParms(GetParms.ParamTypes.NewName);
                 inputFileName.ShowDialog();
@@ -113,8 +113,11 @@ namespace MyGenerator
                         return;
                     }
                     var fileName = ((TabItem)TabModels.SelectedItem).Header.ToString().TrimEnd(new[] { '*' });
-                    File.Move(string.Format(@"{0}\VM\{1}.vm", Directory.GetCurrentDirectory(), fileName), string.Format(@"{0}\VM\{1}.vm", Directory.GetCurrentDirectory(), newFileName));
-                    ((TabItem)TabModels.SelectedItem).Header = newFileName;
+                    //新建而未保存的模板还没有文件，只改名称
+                    var isSaved = File.Exists(string.Format(@"{0}\VM\{1}.vm", Directory.GetCurrentDirectory(), fileName));
+                    if (isSaved)
+                        File.Move(string.Format(@"{0}\VM\{1}.vm", Directory.GetCurrentDirectory(), fileName), string.Format(@"{0}\VM\{1}.vm", Directory.GetCurrentDirectory(), newFileName));
+                    ((TabItem)TabModels.SelectedItem).Header = isSaved ? newFileName : string.Format("{0}*", newFileName);
                 }
             }
 
