@@ -115,10 +115,6 @@ namespace MyGenerator
                         }
                     }
                 }
-                else
-                {
-                    dataSource = cmbDbServer.Text;
-                }
             }
             var dt = GetDbList(dataSource, "Master", txtName.Text, txtPwd.Password, out errMsg);
             if (!string.IsNullOrEmpty(errMsg))

@@ -114,9 +114,10 @@ namespace MyGenerator
                     }
                     var fileName = ((TabItem)TabModels.SelectedItem).Header.ToString().TrimEnd(new[] { '*' });
                     //新建而未保存的模板还没有文件，只改名称
-                    var isSaved = File.Exists(string.Format(@"{0}\VM\{1}.vm", Directory.GetCurrentDirectory(), fileName));
+                    var filePath = string.Format(@"{0}\VM\{1}.vm", Directory.GetCurrentDirectory(), fileName);
+                    var isSaved = File.Exists(filePath);
                     if (isSaved)
-                        File.Move(string.Format(@"{0}\VM\{1}.vm", Directory.GetCurrentDirectory(), fileName), string.Format(@"{0}\VM\{1}.vm", Directory.GetCurrentDirectory(), newFileName));
+                        File.Move(filePath, string.Format(@"{0}\VM\{1}.vm", Directory.GetCurrentDirectory(), newFileName));
                     ((TabItem)TabModels.SelectedItem).Header = isSaved ? newFileName : string.Format("{0}*", newFileName);
                 }
             }
