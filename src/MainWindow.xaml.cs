@@ -11,8 +11,6 @@ namespace MyGenerator
 {
     public partial class MainWindow
     {
-
-        private string _sqlstr;
         public static bool IsCheckVersion;
 
         public DataTable ServerDt { get; set; }
@@ -148,8 +146,7 @@ namespace MyGenerator
             {
                 connstr = string.Format("Data Source={0};Initial Catalog={1};Persist Security Info=True;User ID={2};Password={3}", dataSource, inCa, uid, pwd);
             }
-            _sqlstr = "Select Name From Master..sysdatabases order by Name";
-            return SqlUtility.GetDataTable(connstr, _sqlstr, out errMsg);
+            return SqlUtility.GetDataTable(connstr, "Select Name From Master..sysdatabases order by Name", out errMsg);
         }
 
         private void SetLoginInfo(ComboBox cb)

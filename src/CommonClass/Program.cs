@@ -82,9 +82,8 @@ namespace MyGenerator.CommonClass
         /// / <returns></returns>
         public static System.Data.DataTable GetDt(string xmlPath, string cName)
         {
-            var path = xmlPath;
             var dataSet = new System.Data.DataSet();
-            dataSet.ReadXml(path);
+            dataSet.ReadXml(xmlPath);
             if (dataSet.Tables[cName] == null || dataSet.Tables[cName].Rows.Count <= 0)
             {
                 return null;
@@ -212,7 +211,7 @@ namespace MyGenerator.CommonClass
             textEditor.VerticalScrollBarVisibility = System.Windows.Controls.ScrollBarVisibility.Visible;
             textEditor.FontFamily = new System.Windows.Media.FontFamily("Courier New");
             textEditor.Encoding = System.Text.Encoding.Unicode;
-            textEditor.FontSize = System.Convert.ToDouble("13");
+            textEditor.FontSize = 13;
             textEditor.TextArea.TextEntering += textEditor_TextArea_TextEntering;
             textEditor.TextArea.TextEntered += textEditor_TextArea_TextEntered;
             EditorFold(textEditor);
@@ -393,26 +392,16 @@ namespace MyGenerator.CommonClass
         #region 初始化配置文件
         static Program()
         {
-            var id = System.Guid.NewGuid();
-            GuidBLLAss = id.ToString().ToUpper();
-            var guid = System.Guid.NewGuid();
-            GuidDALAss = guid.ToString().ToUpper();
-            var gUid = System.Guid.NewGuid();
-            GuidUtilityAss = gUid.ToString().ToUpper();
-            var iD = System.Guid.NewGuid();
-            GuidWebUIAss = iD.ToString().ToUpper();
-            var uid = System.Guid.NewGuid();
-            GuidModelAss = uid.ToString().ToUpper();
-            var id1 = System.Guid.NewGuid();
-            GuidBLLProj = id1.ToString().ToUpper();
-            var guid1 = System.Guid.NewGuid();
-            GuidDALProj = guid1.ToString().ToUpper();
-            var gUid1 = System.Guid.NewGuid();
-            GuidUtilityProj = gUid1.ToString().ToUpper();
-            var iD1 = System.Guid.NewGuid();
-            GuidWebUIProj = iD1.ToString().ToUpper();
-            var uid1 = System.Guid.NewGuid();
-            GuidModelProj = uid1.ToString().ToUpper();
+            GuidBLLAss = System.Guid.NewGuid().ToString().ToUpper();
+            GuidDALAss = System.Guid.NewGuid().ToString().ToUpper();
+            GuidUtilityAss = System.Guid.NewGuid().ToString().ToUpper();
+            GuidWebUIAss = System.Guid.NewGuid().ToString().ToUpper();
+            GuidModelAss = System.Guid.NewGuid().ToString().ToUpper();
+            GuidBLLProj = System.Guid.NewGuid().ToString().ToUpper();
+            GuidDALProj = System.Guid.NewGuid().ToString().ToUpper();
+            GuidUtilityProj = System.Guid.NewGuid().ToString().ToUpper();
+            GuidWebUIProj = System.Guid.NewGuid().ToString().ToUpper();
+            GuidModelProj = System.Guid.NewGuid().ToString().ToUpper();
             AppFolder = System.IO.Directory.GetCurrentDirectory().ToUpper();
         }
         #endregion

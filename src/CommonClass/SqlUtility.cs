@@ -21,8 +21,7 @@ namespace MyGenerator.CommonClass
 			try
 			{
 				sqlConn.Open();
-				string mySelectQuery = sqlstr;
-				var myCommand = new SqlCommand ( mySelectQuery ,
+				var myCommand = new SqlCommand ( sqlstr ,
 				                                       sqlConn );
 				var adapter = new SqlDataAdapter ( myCommand );
 				adapter.Fill ( dataTable );
@@ -53,8 +52,7 @@ namespace MyGenerator.CommonClass
 			try
 			{
 				sqlConn.Open();
-				string mySelectQuery = sqlstr;
-				var myCommand = new SqlCommand ( mySelectQuery ,
+				var myCommand = new SqlCommand ( sqlstr ,
 				                                       sqlConn );
 				myCommand.ExecuteNonQuery();
 			}
