@@ -135,7 +135,7 @@ namespace MyGenerator
             }
         }
 
-        private DataTable GetDbList(string dataSource, string inCa, string uid, string pwd, out string errMsg)
+        private DataTable GetDbList(string dataSource, string initialCatalog, string uid, string pwd, out string errMsg)
         {
             string connstr;
             if (txtName.Text.Equals(System.Environment.MachineName + "\\" + System.Environment.UserName))
@@ -144,7 +144,7 @@ namespace MyGenerator
             }
             else
             {
-                connstr = string.Format("Data Source={0};Initial Catalog={1};Persist Security Info=True;User ID={2};Password={3}", dataSource, inCa, uid, pwd);
+                connstr = string.Format("Data Source={0};Initial Catalog={1};Persist Security Info=True;User ID={2};Password={3}", dataSource, initialCatalog, uid, pwd);
             }
             return SqlUtility.GetDataTable(connstr, "Select Name From Master..sysdatabases order by Name", out errMsg);
         }

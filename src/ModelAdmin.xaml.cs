@@ -13,7 +13,7 @@ namespace MyGenerator
 {
     public partial class ModelAdmin
     {
-        private void ServiceChat_KeyUp(object sender, KeyEventArgs keyEventArgs)
+        private void ModelAdmin_KeyUp(object sender, KeyEventArgs keyEventArgs)
         {
             TabModels.IsEnabled = false;
             var modifiers = keyEventArgs.KeyboardDevice.Modifiers;

@@ -173,11 +173,11 @@ namespace MyGenerator.CommonClass
         /// <summary>
         /// 文件类型转换
         /// </summary>
-        /// <param name="p"></param>
+        /// <param name="typeName"></param>
         /// <returns></returns>
-        public static string ChangeEnumType(string p)
+        public static string ChangeEnumType(string typeName)
         {
-            switch (p)
+            switch (typeName)
             {
                 case "C# 实体类":
                     return "CSharpEntity";
@@ -299,9 +299,9 @@ namespace MyGenerator.CommonClass
         /// <summary>
         /// 解析字符串数组, 转换成服务器属性
         /// </summary>
-        public static ColumnInfo ChangeModelTypes(string p)
+        public static ColumnInfo ChangeModelTypes(string fields)
         {
-            var array = p.Split('|');
+            var array = fields.Split('|');
             var ci = new ColumnInfo //根据字段列，设置类型映射字典方式
             {
                 SqlTypeName = array[0],
