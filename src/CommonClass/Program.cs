@@ -74,12 +74,12 @@ namespace MyGenerator.CommonClass
             return null;
         }
 
-        ///   <summary>
-        /// / 获取数据表DataTable
-        ///   </summary>
-        /// / <param name="xmlPath">xml文档路径</param>
-        /// / <param name="cName">数据表名</param>
-        /// / <returns></returns>
+        /// <summary>
+        /// 获取数据表DataTable
+        /// </summary>
+        /// <param name="xmlPath">xml文档路径</param>
+        /// <param name="cName">数据表名</param>
+        /// <returns></returns>
         public static System.Data.DataTable GetDt(string xmlPath, string cName)
         {
             var dataSet = new System.Data.DataSet();
